@@ -135,7 +135,7 @@ public class PluginTests
             envio.EnviarLoteRpsEnvio.LoteRps.CpfCnpj.Item = "99888777000166";
             XmlDocument padrao = LoteConvertido(envio);
             Assert.Equal(ano + "00000000001", Texto(padrao, "NumeroLote"));
-            Assert.Equal(ano + "00000000002", padrao.GetElementsByTagName("IdentificacaoRps")[1].FirstChild.InnerText);
+            Assert.Equal(ano + "00000000102", padrao.GetElementsByTagName("IdentificacaoRps")[1].FirstChild.InnerText);
         }
         finally
         {

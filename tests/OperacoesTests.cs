@@ -1,0 +1,214 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Xml;
+using System.Xml.Serialization;
+using nfsecomum;
+using nfsetipos;
+using plugins;
+using Xunit;
+
+// Cada operação pela IPluginSolucao, como o integrador a chama, contra o stand-in do web service
+// aberto numa porta livre deste processo (um novo, sem notas, a cada teste).
+public class OperacoesTests : IDisposable
+{
+    readonly IPluginSolucao plugin = new plugin_castanhal203();
+    readonly string url = "http://localhost:" + PortaLivre() + "/";
+    readonly ws_castanhal.Servico servico;
+
+    public OperacoesTests()
+    {
+        servico = new ws_castanhal.Servico(new Uri(url).Port, false);
+        servico.Inicia();
+    }
+
+    public void Dispose()
+    {
+        servico.Para();
+    }
+
+    static int PortaLivre()
+    {
+        TcpListener ouvinte = new TcpListener(IPAddress.Loopback, 0);
+        ouvinte.Start();
+        int porta = ((IPEndPoint)ouvinte.LocalEndpoint).Port;
+        ouvinte.Stop();
+        return porta;
+    }
+
+    static XmlDocument Xml(string resposta)
+    {
+        XmlDocument doc = new XmlDocument();
+        doc.LoadXml(resposta);
+        return doc;
+    }
+
+    static string Texto(XmlDocument doc, string tag, int i = 0)
+    {
+        return doc.GetElementsByTagName(tag)[i].InnerText;
+    }
+
+    string EnviaLote(BeltaroEnviarLoteRpsEnvio envio = null)
+    {
+        string resposta = "";
+        plugin.BeltaroEnviarLoteRps(envio ?? PluginTests.Le<BeltaroEnviarLoteRpsEnvio>("EnviarLoteRps.xml"), url, PluginTests.Certificado(), ref resposta);
+        return resposta;
+    }
+
+    string ConsultaLote(string ambiente, string protocolo)
+    {
+        BeltaroConsultarLoteRpsEnvio envio = PluginTests.Le<BeltaroConsultarLoteRpsEnvio>("ConsultarLoteRps.xml");
+        envio.Ambiente = ambiente;
+        envio.ConsultarLoteRpsEnvio.Protocolo = protocolo;
+        string resposta = "";
+        plugin.BeltaroConsultarLoteRps(envio, url, null, ref resposta);
+        return resposta;
+    }
+
+    [Fact]
+    public void VersaoEURLs()
+    {
+        string versao = "";
+        plugin.Versao(ref versao);
+        Assert.Equal("4", versao);
+
+        string producao = "", homologacao = "";
+        plugin.RetornaURLs(ref producao, ref homologacao);
+        Assert.StartsWith("http://sefin.", producao);
+        Assert.Contains(".homologacao.", homologacao);
+    }
+
+    [Fact]
+    public void EnviarLoteRpsAssinadoDevolveProtocolo()
+    {
+        XmlDocument resposta = Xml(EnviaLote());
+        Assert.Equal("1", Texto(resposta, "NumeroLote"));
+        Assert.Equal("1", Texto(resposta, "Protocolo"));
+        Assert.Equal(0, resposta.GetElementsByTagName("MensagemRetorno").Count);
+    }
+
+    [Fact]
+    public void OperacoesNaoImplementadas()
+    {
+        string sincrono = "", faixa = "";
+        plugin.BeltaroEnviarLoteRpsSincrono(PluginTests.Le<BeltaroEnviarLoteRpsEnvio>("EnviarLoteRps.xml"), url, null, 3, 5, ref sincrono);
+        plugin.BeltaroConsultarNfse(PluginTests.Le<BeltaroConsultarNfseEnvio>("ConsultarNfse.xml"), url, null, ref faixa);
+
+        Assert.Equal("EnviarLoteRpsSincronoResposta", Xml(sincrono).DocumentElement.LocalName);
+        Assert.Equal("ConsultarNfseFaixaResposta", Xml(faixa).DocumentElement.LocalName);
+        Assert.Contains("não implementada", Texto(Xml(faixa), "Mensagem"));
+    }
+
+    [Fact]
+    public void ConsultarLoteRpsDevolveNotaSemMarcaDeHomologacaoENumeroDoRps()
+    {
+        EnviaLote();
+
+        XmlDocument homologacao = Xml(ConsultaLote("h", "1"));
+        Assert.Equal("4", Texto(homologacao, "Situacao"));
+        Assert.Equal("1", Texto(homologacao, "Numero"));
+        Assert.Equal("101", Texto(homologacao, "Numero", 1));
+        // Em produção o número segue como veio.
+        Assert.Equal("H1", Texto(Xml(ConsultaLote("p", "1")), "Numero"));
+    }
+
+    [Fact]
+    public void ConsultarNfseRpsDevolveANota()
+    {
+        EnviaLote();
+        string resposta = "";
+        plugin.BeltaroConsultarNfseRps(PluginTests.Le<BeltaroConsultarNfseRpsEnvio>("ConsultarNfseRps.xml"), url, null, ref resposta);
+
+        XmlDocument doc = Xml(resposta);
+        Assert.Equal("1", Texto(doc, "Numero"));
+        Assert.Equal(9, Texto(doc, "CodigoVerificacao").Length);
+        Assert.Equal("101", Texto(doc, "Numero", 1));
+    }
+
+    [Fact]
+    public void CancelarNfseConfirmaEDepoisRecusaONovoPedido()
+    {
+        EnviaLote();
+        BeltaroCancelarNfseEnvio envio = PluginTests.Le<BeltaroCancelarNfseEnvio>("CancelarNfse.xml");
+        string resposta = "";
+        plugin.BeltaroCancelarNfse(envio, url, PluginTests.Certificado(), ref resposta);
+
+        XmlDocument confirmacao = Xml(resposta);
+        Assert.Equal(1, confirmacao.GetElementsByTagName("RetCancelamento").Count);
+        Assert.Equal("1", Texto(confirmacao, "Numero"));
+        Assert.Equal("1", Texto(confirmacao, "CodigoCancelamento"));
+
+        plugin.BeltaroCancelarNfse(envio, url, PluginTests.Certificado(), ref resposta);
+        XmlDocument recusa = Xml(resposta);
+        Assert.Equal(0, recusa.GetElementsByTagName("RetCancelamento").Count);
+        Assert.Contains("já cancelada", Texto(recusa, "Mensagem"));
+    }
+
+    [Fact]
+    public void ConverteRespostaDoServicoParaOsTiposGenericos()
+    {
+        EnviaLote();
+        string pedido = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\"><soapenv:Body><ConsultarNfsePorRpsRequest xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><IdentificacaoRps><Numero>101</Numero><Serie>E</Serie><Tipo>1</Tipo></IdentificacaoRps><Prestador><CpfCnpj><Cnpj>11222333000181</Cnpj></CpfCnpj><InscricaoMunicipal>123456</InscricaoMunicipal></Prestador></ConsultarNfsePorRpsRequest></soapenv:Body></soapenv:Envelope>";
+        XmlDocument soap = Xml(new WebClient { Encoding = Encoding.UTF8 }.UploadString(url, pedido));
+        XmlNode corpo = soap.GetElementsByTagName("ConsultarNfseRpsResposta", "*")[0];
+        nfse_castanhal203.ConsultarNfseRpsResposta resposta = (nfse_castanhal203.ConsultarNfseRpsResposta)new XmlSerializer(typeof(nfse_castanhal203.ConsultarNfseRpsResposta)).Deserialize(new XmlNodeReader(corpo));
+
+        tcInfNfse nota = ((tcCompNfse)new plugin_castanhal203().ConverteConsultarNfseRpsResposta(resposta).Item).Nfse.InfNfse;
+        Assert.Equal("H1", nota.Numero);
+        Assert.Equal("PA", nota.OrgaoGerador.Uf);
+        Assert.Equal("540", nota.EnderecoPrestadorServico.Numero);
+        tcInfDeclaracaoPrestacaoServico declaracao = nota.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico;
+        Assert.Equal("101", declaracao.Rps.IdentificacaoRps.Numero);
+        Assert.Equal(1000.00m, declaracao.Servico.Valores.ValorServicos);
+        Assert.Equal(nfsetipos.ItemChoiceType.Cnpj, declaracao.Tomador.IdentificacaoTomador.CpfCnpj.ItemElementName);
+    }
+
+    [Fact]
+    public void LoteDePrestadorDesconhecidoVoltaComoMensagem()
+    {
+        BeltaroEnviarLoteRpsEnvio envio = PluginTests.Le<BeltaroEnviarLoteRpsEnvio>("EnviarLoteRps.xml");
+        envio.EnviarLoteRpsEnvio.LoteRps.InscricaoMunicipal = "999999";
+
+        XmlDocument resposta = Xml(EnviaLote(envio));
+        Assert.Equal("E001", Texto(resposta, "Codigo"));
+        Assert.Equal(0, resposta.GetElementsByTagName("Protocolo").Count);
+    }
+
+    [Fact]
+    public void ProtocoloDesconhecidoDaSituacao3()
+    {
+        EnviaLote();
+        XmlDocument resposta = Xml(ConsultaLote("h", "7"));
+        Assert.Equal("3", Texto(resposta, "Situacao"));
+        Assert.Equal("E007", Texto(resposta, "Codigo"));
+    }
+
+    [Fact]
+    public void RespostaQueNaoEAbrasfDaE99()
+    {
+        HttpListener outro = new HttpListener();
+        string endereco = "http://localhost:" + PortaLivre() + "/";
+        outro.Prefixes.Add(endereco);
+        outro.Start();
+        ThreadPool.QueueUserWorkItem(_ =>
+        {
+            HttpListenerContext contexto = outro.GetContext();
+            byte[] pagina = Encoding.UTF8.GetBytes("<html><body>Serviço em manutenção</body></html>");
+            contexto.Response.OutputStream.Write(pagina, 0, pagina.Length);
+            contexto.Response.Close();
+        });
+        try
+        {
+            string resposta = "";
+            plugin.BeltaroEnviarLoteRps(PluginTests.Le<BeltaroEnviarLoteRpsEnvio>("EnviarLoteRps.xml"), endereco, null, ref resposta);
+            Assert.Equal("E99", Texto(Xml(resposta), "Codigo"));
+        }
+        finally
+        {
+            outro.Close();
+        }
+    }
+}
