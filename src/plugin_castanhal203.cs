@@ -648,10 +648,12 @@ namespace plugins
                     tomador.Endereco.Bairro = orig_tomador.Endereco.Bairro;
                     tomador.Endereco.CodigoMunicipioSpecified = orig_tomador.Endereco.CodigoMunicipioSpecified;
                     tomador.Endereco.CodigoMunicipio = orig_tomador.Endereco.CodigoMunicipio;
-                    // UfSpecified is set only for a non-null Uf, but SelecionaUF is called either
-                    // way. ToUpper on a null Uf throws.
-                    if (orig_tomador.Endereco.Uf != null) tomador.Endereco.UfSpecified = true;
-                    tomador.Endereco.Uf = SelecionaUF(orig_tomador.Endereco.Uf);
+                    // Uf is optional: without it the customer's address goes without Uf.
+                    if (orig_tomador.Endereco.Uf != null)
+                    {
+                        tomador.Endereco.UfSpecified = true;
+                        tomador.Endereco.Uf = SelecionaUF(orig_tomador.Endereco.Uf);
+                    }
 
                     // The customer's country code is only sent when the service country is set and
                     // is not 1058.
@@ -1089,31 +1091,31 @@ namespace plugins
 
                     origValores.ValorDeducoesSpecified = destValores.ValorDeducoesSpecified;
                     origValores.ValorDeducoes = destValores.ValorDeducoes;
-                    origValores.ValorPisSpecified = origValores.ValorPisSpecified;
-                    origValores.ValorPis = origValores.ValorPis;
-                    origValores.ValorCofinsSpecified = origValores.ValorCofinsSpecified;
-                    origValores.ValorCofins = origValores.ValorCofins;
-                    origValores.ValorInssSpecified = origValores.ValorInssSpecified;
-                    origValores.ValorInss = origValores.ValorInss;
-                    origValores.ValorIrSpecified = origValores.ValorIrSpecified;
-                    origValores.ValorIr = origValores.ValorIr;
-                    origValores.ValorCsllSpecified = origValores.ValorCsllSpecified;
-                    origValores.ValorCsll = origValores.ValorCsll;
-                    origValores.OutrasRetencoesSpecified = origValores.OutrasRetencoesSpecified;
-                    origValores.OutrasRetencoes = origValores.OutrasRetencoes;
-                    origValores.ValorIssSpecified = origValores.ValorIssSpecified;
-                    origValores.ValorIss = origValores.ValorIss;
-                    origValores.AliquotaSpecified = origValores.AliquotaSpecified;
-                    origValores.Aliquota = origValores.Aliquota;
-                    origValores.DescontoIncondicionadoSpecified = origValores.DescontoIncondicionadoSpecified;
-                    origValores.DescontoIncondicionado = origValores.DescontoIncondicionado;
-                    origValores.DescontoCondicionadoSpecified = origValores.DescontoCondicionadoSpecified;
-                    origValores.DescontoCondicionado = origValores.DescontoCondicionado;
+                    origValores.ValorPisSpecified = destValores.ValorPisSpecified;
+                    origValores.ValorPis = destValores.ValorPis;
+                    origValores.ValorCofinsSpecified = destValores.ValorCofinsSpecified;
+                    origValores.ValorCofins = destValores.ValorCofins;
+                    origValores.ValorInssSpecified = destValores.ValorInssSpecified;
+                    origValores.ValorInss = destValores.ValorInss;
+                    origValores.ValorIrSpecified = destValores.ValorIrSpecified;
+                    origValores.ValorIr = destValores.ValorIr;
+                    origValores.ValorCsllSpecified = destValores.ValorCsllSpecified;
+                    origValores.ValorCsll = destValores.ValorCsll;
+                    origValores.OutrasRetencoesSpecified = destValores.OutrasRetencoesSpecified;
+                    origValores.OutrasRetencoes = destValores.OutrasRetencoes;
+                    origValores.ValorIssSpecified = destValores.ValorIssSpecified;
+                    origValores.ValorIss = destValores.ValorIss;
+                    origValores.AliquotaSpecified = destValores.AliquotaSpecified;
+                    origValores.Aliquota = destValores.Aliquota;
+                    origValores.DescontoIncondicionadoSpecified = destValores.DescontoIncondicionadoSpecified;
+                    origValores.DescontoIncondicionado = destValores.DescontoIncondicionado;
+                    origValores.DescontoCondicionadoSpecified = destValores.DescontoCondicionadoSpecified;
+                    origValores.DescontoCondicionado = destValores.DescontoCondicionado;
 
                 }
                 origServico.IssRetido = destServico.IssRetido;
-                origServico.ResponsavelRetencaoSpecified = origServico.ResponsavelRetencaoSpecified;
-                origServico.ResponsavelRetencao = origServico.ResponsavelRetencao;
+                origServico.ResponsavelRetencaoSpecified = destServico.ResponsavelRetencaoSpecified;
+                origServico.ResponsavelRetencao = destServico.ResponsavelRetencao;
                 origServico.ItemListaServico = destServico.ItemListaServico.ToString();
                 origServico.CodigoCnaeSpecified = destServico.CodigoCnaeSpecified;
                 origServico.CodigoCnae = destServico.CodigoCnae;

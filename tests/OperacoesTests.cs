@@ -91,6 +91,15 @@ public class OperacoesTests : IDisposable
     }
 
     [Fact]
+    public void LoteComTomadorSemUfEEnviado()
+    {
+        BeltaroEnviarLoteRpsEnvio envio = PluginTests.Le<BeltaroEnviarLoteRpsEnvio>("EnviarLoteRps.xml");
+        envio.EnviarLoteRpsEnvio.LoteRps.ListaRps[1].InfDeclaracaoPrestacaoServico.Tomador.Endereco.Uf = null;
+
+        Assert.Equal("1", Texto(Xml(EnviaLote(envio)), "Protocolo"));
+    }
+
+    [Fact]
     public void OperacoesNaoImplementadas()
     {
         string sincrono = "", faixa = "";
@@ -163,6 +172,10 @@ public class OperacoesTests : IDisposable
         tcInfDeclaracaoPrestacaoServico declaracao = nota.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico;
         Assert.Equal("101", declaracao.Rps.IdentificacaoRps.Numero);
         Assert.Equal(1000.00m, declaracao.Servico.Valores.ValorServicos);
+        Assert.Equal(6.50m, declaracao.Servico.Valores.ValorPis);
+        Assert.True(declaracao.Servico.Valores.ValorIssSpecified);
+        Assert.Equal(50.00m, declaracao.Servico.Valores.ValorIss);
+        Assert.Equal(5.00m, declaracao.Servico.Valores.Aliquota);
         Assert.Equal(nfsetipos.ItemChoiceType.Cnpj, declaracao.Tomador.IdentificacaoTomador.CpfCnpj.ItemElementName);
     }
 
