@@ -1,7 +1,7 @@
-// A parte do integrador, e nada mais: lê o pedido do arquivo, cria o plugin pela IPluginSolucao,
-// chama a operação e imprime a resposta.
-// Uso: integrador.exe OPERACAO PEDIDO.xml URL [certificado.pfx senha]
-//      integrador.exe Versao | RetornaURLs
+// The integrator's part, and no more: reads the request file, creates the plugin through
+// IPluginSolucao, calls the operation and prints the reply.
+// Usage: integrador.exe OPERATION REQUEST.xml URL [certificate.pfx password]
+//        integrador.exe Versao | RetornaURLs
 using System;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;

@@ -6,7 +6,7 @@ using System.Security.Cryptography.Xml;
 using System.Xml;
 using System.Xml.Schema;
 
-// Rotinas comuns aos plugins do integrador.
+// Routines shared by the integrator's plugins.
 namespace Funcoes
 {
     public static class Log
@@ -14,7 +14,7 @@ namespace Funcoes
         private static readonly object trava = new object();
 
         /// <summary>
-        /// Acrescenta a linha, com data e hora, ao log do integrador ao lado do programa.
+        /// Appends the line, with date and time, to the integrator's log file beside the program.
         /// </summary>
         public static void WriteLine(string linha)
         {
@@ -28,7 +28,7 @@ namespace Funcoes
     public static class Rotinas
     {
         /// <summary>
-        /// Resposta ABRASF da operação com uma mensagem de operação não implementada.
+        /// ABRASF reply of the operation with one message saying it is not implemented.
         /// </summary>
         public static string OperacaoNaoImplementada(string operacao)
         {
@@ -39,7 +39,7 @@ namespace Funcoes
     public static class FunGenericas
     {
         /// <summary>
-        /// Pasta da dll do plugin (CodeBase, e não Location, que aponta para a cópia de sombra).
+        /// Folder of the plugin's dll (CodeBase, not Location, which points at a shadow copy).
         /// </summary>
         internal static string PastaPlugin()
         {
@@ -47,8 +47,8 @@ namespace Funcoes
         }
 
         /// <summary>
-        /// Valor da chave no configurador.xml ao lado do plugin, para a empresa do CPF/CNPJ.
-        /// Sem arquivo, empresa ou chave, devolve "".
+        /// Value of the key for the company's CPF/CNPJ in configurador.xml beside the plugin, or ""
+        /// when the file, the company or the key is absent.
         /// </summary>
         public static string BuscaComplementosConfigurador(string cpfCnpj, string chave)
         {
@@ -69,8 +69,8 @@ namespace Funcoes
     public static class ValidadorXml
     {
         /// <summary>
-        /// Valida o documento com o esquema ao lado do plugin; o primeiro erro é lançado com a
-        /// mensagem do esquema.
+        /// Validates the document against the schema file beside the plugin. The first error is
+        /// thrown with the schema's message.
         /// </summary>
         public static void ValidaXML(string ns, string arquivoXsd, XmlDocument doc)
         {
@@ -83,8 +83,8 @@ namespace Funcoes
     public static class AssinadorXml
     {
         /// <summary>
-        /// Assina o elemento tag, referenciado pelo seu atributo atributoId (Id quando nulo).
-        /// A assinatura vai logo após o elemento, ou dentro de tagPai quando informado.
+        /// Signs the element named tag, referenced by its atributoId attribute (Id when null). The
+        /// Signature goes right after the element, or into tagPai when one is named.
         /// </summary>
         public static void AssinaXML(X509Certificate2 certificado, string tag, string atributoId, string tagPai, ref XmlDocument doc)
         {

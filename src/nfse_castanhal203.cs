@@ -1,8 +1,8 @@
 using System;
 using System.Xml.Serialization;
 
-// Tipos do padrão ABRASF 2.03 usados pelo plugin de Castanhal, no formato que o xsd.exe gera:
-// pedidos serializados na ordem do esquema, respostas do serviço desserializadas pelo XmlSerializer.
+// The ABRASF 2.03 types the Castanhal plugin uses, shaped as xsd.exe shapes them: requests
+// serialize in schema order, and the service's replies deserialize with XmlSerializer.
 namespace nfse_castanhal203
 {
     /* ============================================================================== */
@@ -39,7 +39,7 @@ namespace nfse_castanhal203
         public ItemChoiceType ItemElementName;
     }
 
-    // Cnpj primeiro: ConverteNfse lê a escolha 0 como Cnpj.
+    // Cnpj first: ConverteNfse reads choice 0 as Cnpj.
     [XmlType(IncludeInSchema = false)]
     public enum ItemChoiceType
     {
@@ -190,7 +190,7 @@ namespace nfse_castanhal203
         public string Email;
     }
 
-    // O plugin não envia intermediário: só deixa o campo vazio.
+    // The plugin sends no intermediary: it only clears the field.
     public class tcDadosIntermediario
     {
     }
@@ -456,7 +456,7 @@ namespace nfse_castanhal203
         TO,
     }
 
-    // Lista de serviços da LC 116/2003 no formato "NN.NN".
+    // Service list of LC 116/2003, written as "NN.NN".
     public enum tsItemListaServico
     {
         [XmlEnum("01.01")] Item0101,

@@ -5,7 +5,7 @@ using nfsetipos;
 namespace nfsecomum
 {
     /// <summary>
-    /// O que o integrador chama em cada plugin de município.
+    /// What the integrator calls on each municipality's plugin.
     /// </summary>
     public interface IPluginSolucao
     {

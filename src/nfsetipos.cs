@@ -1,8 +1,8 @@
 using System;
 using System.Xml.Serialization;
 
-// Tipos genéricos ABRASF do integrador: os pedidos que ele lê dos arquivos do ERP e as
-// respostas que os plugins preenchem.
+// The integrator's generic ABRASF types: the requests it reads from the ERP's files and the
+// replies that the plugins fill.
 namespace nfsetipos
 {
     /* ============================================================================== */
@@ -13,7 +13,7 @@ namespace nfsetipos
     public class BeltaroEnviarLoteRpsEnvio
     {
         public EnviarLoteRpsEnvio EnviarLoteRpsEnvio;
-        // Um complemento por RPS, na mesma ordem de ListaRps.
+        // One complement per RPS, in the order of ListaRps.
         [XmlArrayItem("ComplementoServico")]
         public tcComplementoServico[] ComplementoServicos;
     }
@@ -27,7 +27,7 @@ namespace nfsetipos
     public class BeltaroConsultarLoteRpsEnvio
     {
         public ConsultarLoteRpsEnvio ConsultarLoteRpsEnvio;
-        // "p" produção, qualquer outro valor homologação.
+        // "p" production, any other value homologation.
         public string Ambiente;
     }
 
@@ -224,7 +224,7 @@ namespace nfsetipos
         public string Email;
     }
 
-    // Os plugins 2.03 não enviam intermediário nem construção civil: só limpam os campos.
+    // The 2.03 plugins send no intermediary and no construction data: they only clear them.
     public class tcDadosIntermediario
     {
     }
@@ -331,7 +331,7 @@ namespace nfsetipos
     public class ConsultarLoteRpsResposta
     {
         public sbyte Situacao;
-        // ConsultarLoteRpsRespostaListaNfse, ListaMensagemRetorno ou ListaMensagemRetornoLote.
+        // ConsultarLoteRpsRespostaListaNfse, ListaMensagemRetorno or ListaMensagemRetornoLote.
         public object Item;
     }
 
@@ -342,13 +342,13 @@ namespace nfsetipos
 
     public class ConsultarNfseRpsResposta
     {
-        // tcCompNfse ou ListaMensagemRetorno.
+        // tcCompNfse or ListaMensagemRetorno.
         public object Item;
     }
 
     public class ConsultarNfseFaixaResposta
     {
-        // ConsultarNfseFaixaRespostaListaNfse ou ListaMensagemRetorno.
+        // ConsultarNfseFaixaRespostaListaNfse or ListaMensagemRetorno.
         public object Item;
     }
 
@@ -359,7 +359,7 @@ namespace nfsetipos
 
     public class CancelarNfseResposta
     {
-        // tcCancelamentoNfse[] ou ListaMensagemRetorno.
+        // tcCancelamentoNfse[] or ListaMensagemRetorno.
         public object Item;
     }
 

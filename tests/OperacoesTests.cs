@@ -11,8 +11,8 @@ using nfsetipos;
 using plugins;
 using Xunit;
 
-// Cada operação pela IPluginSolucao, como o integrador a chama, contra o stand-in do web service
-// aberto numa porta livre deste processo (um novo, sem notas, a cada teste).
+// Each operation through IPluginSolucao, as the integrator calls it, against the web-service
+// stand-in opened on a free port of this process (a new one, with no notes, for each test).
 public class OperacoesTests : IDisposable
 {
     readonly IPluginSolucao plugin = new plugin_castanhal203();
@@ -120,7 +120,7 @@ public class OperacoesTests : IDisposable
         Assert.Equal("4", Texto(homologacao, "Situacao"));
         Assert.Equal("1", Texto(homologacao, "Numero"));
         Assert.Equal("101", Texto(homologacao, "Numero", 1));
-        // Em produção o número segue como veio.
+        // In production the number is kept as it came.
         Assert.Equal("H1", Texto(Xml(ConsultaLote("p", "1")), "Numero"));
     }
 

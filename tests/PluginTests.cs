@@ -12,7 +12,7 @@ using nfsetipos;
 using plugins;
 using Xunit;
 
-// Os testes mexem no configurador.xml ao lado do plugin: um de cada vez.
+// The tests change configurador.xml beside the plugin: one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class PluginTests
@@ -53,7 +53,7 @@ public class PluginTests
         return i < nos.Count ? nos[i].InnerText : null;
     }
 
-    // Ordem ABRASF 2.03 dos filhos de cada elemento composto (Rps serve às duas formas).
+    // ABRASF 2.03 order of each complex element's children (Rps covers both of its shapes).
     static readonly Dictionary<string, string> ordem = new Dictionary<string, string>
     {
         { "EnviarLoteRpsEnvio", "LoteRps" },
@@ -167,7 +167,7 @@ public class PluginTests
         BeltaroConsultarNfseRpsEnvio envio = Le<BeltaroConsultarNfseRpsEnvio>("ConsultarNfseRps.xml");
         envio.ConsultarNfseRpsEnvio.Prestador.CpfCnpj.Item = "1122233300018";
         string resposta = "";
-        // Nada escuta nessa porta: uma falha de envio não seria erro de esquema.
+        // Nothing listens on that port: a transport failure would not be a schema error.
         Assert.Throws<XmlSchemaValidationException>(() => new plugin_castanhal203().BeltaroConsultarNfseRps(envio, "http://localhost:9/", null, ref resposta));
 
         envio = Le<BeltaroConsultarNfseRpsEnvio>("ConsultarNfseRps.xml");

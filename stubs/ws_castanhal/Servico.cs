@@ -1,7 +1,7 @@
-// Stand-in do web service NFS-e ABRASF 2.03 de Castanhal, que não se alcança daqui. Responde em
-// localhost às quatro operações SOAP que o plugin envia (RecepcionarLoteRps, ConsultarLoteRps,
-// ConsultarNfsePorRps e CancelarNfse), com lotes e notas em memória enquanto roda.
-// Uso: ws_castanhal.exe [porta] [p]   porta 8080 por padrão; "p" produção, senão homologação.
+// Stand-in for Castanhal's ABRASF 2.03 NFS-e web service, which can't be reached from here. It
+// answers on localhost the four SOAP operations the plugin sends (RecepcionarLoteRps,
+// ConsultarLoteRps, ConsultarNfsePorRps and CancelarNfse), keeping batches and notes in memory.
+// Usage: ws_castanhal.exe [port] [p]   port 8080 by default; "p" production, else homologation.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,7 +40,7 @@ namespace ws_castanhal
         }
 
         readonly HttpListener ouvinte = new HttpListener();
-        // Homologação marca os números das notas com um "H" à frente.
+        // Homologation marks the note numbers with a leading "H".
         readonly bool producao;
         readonly List<XElement> prestadores;
         readonly List<Lote> lotes = new List<Lote>();
@@ -90,7 +90,7 @@ namespace ws_castanhal
                 XElement corpo;
                 try
                 {
-                    // O plugin envia UTF-8, diga o Content-Type o que disser.
+                    // The plugin sends UTF-8, whatever its Content-Type says.
                     corpo = Opera(XDocument.Load(contexto.Request.InputStream).Root.Element(soap + "Body").Elements().First());
                 }
                 catch (Exception ex)
@@ -152,7 +152,7 @@ namespace ws_castanhal
             return Resposta("EnviarLoteRpsResposta", new XElement(ns + "NumeroLote", numeroLote), new XElement(ns + "DataRecebimento", DataHora()), new XElement(ns + "Protocolo", novo.Protocolo));
         }
 
-        // Um RPS com falha impede o lote inteiro; sem falhas, cada RPS vira uma nota.
+        // One faulty RPS stops the whole batch; without faults, each RPS becomes a note.
         void Processa(Lote lote, List<XElement> declaracoes)
         {
             foreach (XElement inf in declaracoes)
@@ -229,7 +229,7 @@ namespace ws_castanhal
         /* FUNCOES PRIVADAS                                                               */
         /* ============================================================================== */
 
-        // Prestador cadastrado com o CpfCnpj e a InscricaoMunicipal filhos de pai, ou null.
+        // The registered provider with the CpfCnpj and InscricaoMunicipal children of pai, or null.
         XElement Prestador(XElement pai)
         {
             string documento = (string)pai.Element(ns + "CpfCnpj").Elements().First();
@@ -237,7 +237,7 @@ namespace ws_castanhal
             return prestadores.FirstOrDefault(p => (string)p.Element("Cnpj") == documento && (string)p.Element("InscricaoMunicipal") == inscricao);
         }
 
-        // Nota do prestador com o mesmo Numero, Serie e Tipo de RPS.
+        // The provider's note with the same RPS Numero, Serie and Tipo.
         Nota NotaDoRps(XElement prestador, XElement identificacaoRps)
         {
             return notas.FirstOrDefault(n => n.Prestador == prestador && Chave(n.Declaracao.Element(ns + "Rps").Element(ns + "IdentificacaoRps")) == Chave(identificacaoRps));
