@@ -926,14 +926,14 @@ namespace plugins
             }
             // The confirmation is returned as a one-element array, and the CNPJ choice is fixed to
             // Cnpj.
-            if (orig.Item.GetType() == typeof(nfse_castanhal203.tcCancelamentoNfse))
+            if (orig.Item.GetType() == typeof(nfse_castanhal203.tcRetCancelamento))
             {
                 nfsetipos.tcCancelamentoNfse[] lote_canc_nfse = new nfsetipos.tcCancelamentoNfse[1];
 
                 lote_canc_nfse[0] = new nfsetipos.tcCancelamentoNfse();
                 lote_canc_nfse[0].versao = "2.03";
                 nfsetipos.tcConfirmacaoCancelamento confirCancel = new nfsetipos.tcConfirmacaoCancelamento();
-                nfse_castanhal203.tcConfirmacaoCancelamento envio_confirCancel = ((nfse_castanhal203.tcCancelamentoNfse)orig.Item).Confirmacao;
+                nfse_castanhal203.tcConfirmacaoCancelamento envio_confirCancel = ((nfse_castanhal203.tcRetCancelamento)orig.Item).NfseCancelamento.Confirmacao;
 
                 confirCancel.Pedido = new nfsetipos.tcPedidoCancelamento();
                 confirCancel.Pedido.InfPedidoCancelamento = new nfsetipos.tcInfPedidoCancelamento();
@@ -1116,7 +1116,7 @@ namespace plugins
                 origServico.IssRetido = destServico.IssRetido;
                 origServico.ResponsavelRetencaoSpecified = destServico.ResponsavelRetencaoSpecified;
                 origServico.ResponsavelRetencao = destServico.ResponsavelRetencao;
-                origServico.ItemListaServico = destServico.ItemListaServico.ToString();
+                origServico.ItemListaServico = ((XmlEnumAttribute)typeof(nfse_castanhal203.tsItemListaServico).GetField(destServico.ItemListaServico.ToString()).GetCustomAttributes(typeof(XmlEnumAttribute), false)[0]).Name;
                 origServico.CodigoCnaeSpecified = destServico.CodigoCnaeSpecified;
                 origServico.CodigoCnae = destServico.CodigoCnae;
                 origServico.CodigoTributacaoMunicipio = destServico.CodigoTributacaoMunicipio;

@@ -68,6 +68,14 @@ public class OperacoesTests : IDisposable
         return resposta;
     }
 
+    // Posts the request straight to the stand-in and deserializes the reply as the host would.
+    T RespostaDoServico<T>(string pedido)
+    {
+        string envelope = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\"><soapenv:Body>" + pedido + "</soapenv:Body></soapenv:Envelope>";
+        XmlDocument soap = Xml(new WebClient { Encoding = Encoding.UTF8 }.UploadString(url, envelope));
+        return (T)new XmlSerializer(typeof(T)).Deserialize(new XmlNodeReader(soap.GetElementsByTagName(typeof(T).Name, "*")[0]));
+    }
+
     [Fact]
     public void VersaoEURLs()
     {
@@ -160,10 +168,7 @@ public class OperacoesTests : IDisposable
     public void ConverteRespostaDoServicoParaOsTiposGenericos()
     {
         EnviaLote();
-        string pedido = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\"><soapenv:Body><ConsultarNfsePorRpsRequest xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><IdentificacaoRps><Numero>101</Numero><Serie>E</Serie><Tipo>1</Tipo></IdentificacaoRps><Prestador><CpfCnpj><Cnpj>11222333000181</Cnpj></CpfCnpj><InscricaoMunicipal>123456</InscricaoMunicipal></Prestador></ConsultarNfsePorRpsRequest></soapenv:Body></soapenv:Envelope>";
-        XmlDocument soap = Xml(new WebClient { Encoding = Encoding.UTF8 }.UploadString(url, pedido));
-        XmlNode corpo = soap.GetElementsByTagName("ConsultarNfseRpsResposta", "*")[0];
-        nfse_castanhal203.ConsultarNfseRpsResposta resposta = (nfse_castanhal203.ConsultarNfseRpsResposta)new XmlSerializer(typeof(nfse_castanhal203.ConsultarNfseRpsResposta)).Deserialize(new XmlNodeReader(corpo));
+        nfse_castanhal203.ConsultarNfseRpsResposta resposta = RespostaDoServico<nfse_castanhal203.ConsultarNfseRpsResposta>("<ConsultarNfsePorRpsRequest xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><IdentificacaoRps><Numero>101</Numero><Serie>E</Serie><Tipo>1</Tipo></IdentificacaoRps><Prestador><CpfCnpj><Cnpj>11222333000181</Cnpj></CpfCnpj><InscricaoMunicipal>123456</InscricaoMunicipal></Prestador></ConsultarNfsePorRpsRequest>");
 
         tcInfNfse nota = ((tcCompNfse)new plugin_castanhal203().ConverteConsultarNfseRpsResposta(resposta).Item).Nfse.InfNfse;
         Assert.Equal("H1", nota.Numero);
@@ -176,7 +181,25 @@ public class OperacoesTests : IDisposable
         Assert.True(declaracao.Servico.Valores.ValorIssSpecified);
         Assert.Equal(50.00m, declaracao.Servico.Valores.ValorIss);
         Assert.Equal(5.00m, declaracao.Servico.Valores.Aliquota);
+        Assert.Equal("17.01", declaracao.Servico.ItemListaServico);
         Assert.Equal(nfsetipos.ItemChoiceType.Cnpj, declaracao.Tomador.IdentificacaoTomador.CpfCnpj.ItemElementName);
+    }
+
+    [Fact]
+    public void ConverteConfirmacaoERecusaDoCancelamento()
+    {
+        EnviaLote();
+        string pedido = "<CancelarNfseRequest xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><Pedido><InfPedidoCancelamento Id=\"C1\"><IdentificacaoNfse><Numero>1</Numero><CpfCnpj><Cnpj>11222333000181</Cnpj></CpfCnpj><InscricaoMunicipal>123456</InscricaoMunicipal><CodigoMunicipio>1502400</CodigoMunicipio></IdentificacaoNfse><CodigoCancelamento>1</CodigoCancelamento></InfPedidoCancelamento></Pedido></CancelarNfseRequest>";
+        plugin_castanhal203 conversor = new plugin_castanhal203();
+
+        nfse_castanhal203.CancelarNfseResposta confirmacao = RespostaDoServico<nfse_castanhal203.CancelarNfseResposta>(pedido);
+        tcCancelamentoNfse[] cancelamento = (tcCancelamentoNfse[])conversor.ConverteCancelarNfseResposta(confirmacao).Item;
+        Assert.Single(cancelamento);
+        Assert.Equal("1", cancelamento[0].Confirmacao.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero);
+        Assert.Equal(((nfse_castanhal203.tcRetCancelamento)confirmacao.Item).NfseCancelamento.Confirmacao.DataHora, cancelamento[0].Confirmacao.DataHora);
+        Assert.NotEqual(default(DateTime), cancelamento[0].Confirmacao.DataHora);
+
+        Assert.IsType<nfsetipos.ListaMensagemRetorno>(conversor.ConverteCancelarNfseResposta(RespostaDoServico<nfse_castanhal203.CancelarNfseResposta>(pedido)).Item);
     }
 
     [Fact]
