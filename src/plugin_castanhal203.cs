@@ -1123,7 +1123,7 @@ namespace plugins
                 origServico.Discriminacao = destServico.Discriminacao;
                 origServico.CodigoMunicipio = destServico.CodigoMunicipio;
                 //Brasil = 1058
-                if (origServico.CodigoPais != null && origServico.CodigoPais.Trim() != "1058")
+                if (destServico.CodigoPais != null && destServico.CodigoPais.Trim() != "1058")
                 {
                     origServico.CodigoPais = destServico.CodigoPais;
                 }

@@ -167,7 +167,11 @@ public class OperacoesTests : IDisposable
     [Fact]
     public void ConverteRespostaDoServicoParaOsTiposGenericos()
     {
-        EnviaLote();
+        // RPS 101 as an export RPS: the service country comes from its ComplementoServicos entry.
+        BeltaroEnviarLoteRpsEnvio envio = PluginTests.Le<BeltaroEnviarLoteRpsEnvio>("EnviarLoteRps.xml");
+        envio.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico.Servico.ExigibilidadeISS = 4;
+        envio.ComplementoServicos = new[] { new tcComplementoServico { Servico = new tcDadosServico { CodigoPais = "2496" } } };
+        EnviaLote(envio);
         nfse_castanhal203.ConsultarNfseRpsResposta resposta = RespostaDoServico<nfse_castanhal203.ConsultarNfseRpsResposta>("<ConsultarNfsePorRpsRequest xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><IdentificacaoRps><Numero>101</Numero><Serie>E</Serie><Tipo>1</Tipo></IdentificacaoRps><Prestador><CpfCnpj><Cnpj>11222333000181</Cnpj></CpfCnpj><InscricaoMunicipal>123456</InscricaoMunicipal></Prestador></ConsultarNfsePorRpsRequest>");
 
         tcInfNfse nota = ((tcCompNfse)new plugin_castanhal203().ConverteConsultarNfseRpsResposta(resposta).Item).Nfse.InfNfse;
@@ -182,6 +186,7 @@ public class OperacoesTests : IDisposable
         Assert.Equal(50.00m, declaracao.Servico.Valores.ValorIss);
         Assert.Equal(5.00m, declaracao.Servico.Valores.Aliquota);
         Assert.Equal("17.01", declaracao.Servico.ItemListaServico);
+        Assert.Equal("2496", declaracao.Servico.CodigoPais);
         Assert.Equal(nfsetipos.ItemChoiceType.Cnpj, declaracao.Tomador.IdentificacaoTomador.CpfCnpj.ItemElementName);
     }
 
