@@ -132,10 +132,10 @@ namespace plugins
                 correcao = xmlDocResposta.GetElementsByTagName("Correcao", "*");
 
                 // The presence of any Codigo element is treated as an error reply. Only the first
-                // code, message and correction are copied.
+                // code, message and correction are copied; Correcao is optional.
                 if ((xmlErrorCode != null) && (xmlErrorCode.Count > 0))
                 {
-                    resposta = "<EnviarLoteRpsResposta xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><ListaMensagemRetorno><MensagemRetorno><Codigo>" + xmlErrorCode[0].InnerText + "</Codigo><Mensagem>" + xmlErrorDesc[0].InnerText + "</Mensagem><Correcao>" + correcao[0].InnerText + "</Correcao></MensagemRetorno></ListaMensagemRetorno></EnviarLoteRpsResposta>";
+                    resposta = "<EnviarLoteRpsResposta xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><ListaMensagemRetorno><MensagemRetorno><Codigo>" + xmlErrorCode[0].InnerText + "</Codigo><Mensagem>" + xmlErrorDesc[0].InnerText + "</Mensagem>" + (correcao.Count > 0 ? "<Correcao>" + correcao[0].InnerText + "</Correcao>" : "") + "</MensagemRetorno></ListaMensagemRetorno></EnviarLoteRpsResposta>";
                 }
                 else
                     if ((xmlFalha != null) && (xmlFalha.Count > 0) && (xmlProtocolo != null) && (xmlProtocolo.Count > 0))
@@ -151,9 +151,9 @@ namespace plugins
                     else
                         resposta = "<EnviarLoteRpsResposta xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><NumeroLote>" + xmlLote[0].InnerText + "</NumeroLote><DataRecebimento>" + xmlData[0].InnerText + "</DataRecebimento><Protocolo>" + xmlProtocolo[0].InnerText + "</Protocolo></EnviarLoteRpsResposta>";
             }
-            catch 
+            catch (Exception ex)
             {
-                Log.WriteLine("Nota com erro 2: catch");
+                Log.WriteLine("Nota com erro 2: catch: " + ex.Message);
                 resposta = "<EnviarLoteRpsResposta xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><ListaMensagemRetorno><MensagemRetorno><Codigo>E99</Codigo><Mensagem>Erro de exceção no plugin_castanhal203</Mensagem><Correcao>Verficiar Log do integrador para identificar erro.</Correcao></MensagemRetorno></ListaMensagemRetorno></EnviarLoteRpsResposta>";
 
             }
@@ -419,11 +419,9 @@ namespace plugins
                 XmlNodeList numero = xmlDoc.GetElementsByTagName("Numero", "*");
                 XmlNodeList cnpj = xmlDoc.GetElementsByTagName("Cnpj", "*");
                 XmlNodeList inscricaoMunicipal = xmlDoc.GetElementsByTagName("InscricaoMunicipal", "*");
-                // These three lookups have no namespace argument, so they only match unprefixed
-                // names in no namespace.
-                XmlNodeList codigoMunicipio = xmlDoc.GetElementsByTagName("CodigoMunicipio");
-                XmlNodeList codigoCancelamento = xmlDoc.GetElementsByTagName("CodigoCancelamento");
-                XmlNodeList dataHora = xmlDoc.GetElementsByTagName("DataHora");
+                XmlNodeList codigoMunicipio = xmlDoc.GetElementsByTagName("CodigoMunicipio", "*");
+                XmlNodeList codigoCancelamento = xmlDoc.GetElementsByTagName("CodigoCancelamento", "*");
+                XmlNodeList dataHora = xmlDoc.GetElementsByTagName("DataHora", "*");
                 XmlNodeList mensagemRetorno = xmlDoc.GetElementsByTagName("MensagemRetorno", "*");
 
                 // Success requires a Numero and no MensagemRetorno. The confirmation is rebuilt
@@ -1701,7 +1699,7 @@ namespace plugins
             }
             httpRequest.Method = "POST";
 
-            httpRequest.ContentType = "" + "\ttext/xml;charset=ISO-8859-1";
+            httpRequest.ContentType = "" + "\ttext/xml;charset=UTF-8";
             string SOAPAction = "";
             // The service expects the SOAPAction header to be present even though its value is
             // empty.
@@ -1751,7 +1749,7 @@ namespace plugins
 
             if (numeroABRASF == "")
             {
-                numeroABRASF = aAno + "0".PadRight(11);
+                numeroABRASF = aAno + "0".PadRight(11, '0');
             }
             else
             {

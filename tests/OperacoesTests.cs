@@ -51,10 +51,10 @@ public class OperacoesTests : IDisposable
         return doc.GetElementsByTagName(tag)[i].InnerText;
     }
 
-    string EnviaLote(BeltaroEnviarLoteRpsEnvio envio = null)
+    string EnviaLote(BeltaroEnviarLoteRpsEnvio envio = null, string endereco = null)
     {
         string resposta = "";
-        plugin.BeltaroEnviarLoteRps(envio ?? PluginTests.Le<BeltaroEnviarLoteRpsEnvio>("EnviarLoteRps.xml"), url, PluginTests.Certificado(), ref resposta);
+        plugin.BeltaroEnviarLoteRps(envio ?? PluginTests.Le<BeltaroEnviarLoteRpsEnvio>("EnviarLoteRps.xml"), endereco ?? url, PluginTests.Certificado(), ref resposta);
         return resposta;
     }
 
@@ -66,6 +66,31 @@ public class OperacoesTests : IDisposable
         string resposta = "";
         plugin.BeltaroConsultarLoteRps(envio, url, null, ref resposta);
         return resposta;
+    }
+
+    // A service that answers the one request with a fixed text, for replies the stand-in doesn't
+    // give; returns what the operation answered.
+    static string ComResposta(string conteudo, Func<string, string> operacao)
+    {
+        HttpListener outro = new HttpListener();
+        string endereco = "http://localhost:" + PortaLivre() + "/";
+        outro.Prefixes.Add(endereco);
+        outro.Start();
+        ThreadPool.QueueUserWorkItem(_ =>
+        {
+            HttpListenerContext contexto = outro.GetContext();
+            byte[] pagina = Encoding.UTF8.GetBytes(conteudo);
+            contexto.Response.OutputStream.Write(pagina, 0, pagina.Length);
+            contexto.Response.Close();
+        });
+        try
+        {
+            return operacao(endereco);
+        }
+        finally
+        {
+            outro.Close();
+        }
     }
 
     // Posts the request straight to the stand-in and deserializes the reply as the host would.
@@ -162,6 +187,15 @@ public class OperacoesTests : IDisposable
         XmlDocument recusa = Xml(resposta);
         Assert.Equal(0, recusa.GetElementsByTagName("RetCancelamento").Count);
         Assert.Contains("já cancelada", Texto(recusa, "Mensagem"));
+
+        // A confirmation whose element names carry a prefix.
+        string prefixada = ComResposta("<ns2:CancelarNfseResposta xmlns:ns2=\"http://www.abrasf.org.br/nfse.xsd\"><ns2:RetCancelamento><ns2:NfseCancelamento versao=\"2.03\"><ns2:Confirmacao><ns2:Pedido><ns2:InfPedidoCancelamento><ns2:IdentificacaoNfse><ns2:Numero>1</ns2:Numero><ns2:CpfCnpj><ns2:Cnpj>11222333000181</ns2:Cnpj></ns2:CpfCnpj><ns2:InscricaoMunicipal>123456</ns2:InscricaoMunicipal><ns2:CodigoMunicipio>1502400</ns2:CodigoMunicipio></ns2:IdentificacaoNfse><ns2:CodigoCancelamento>1</ns2:CodigoCancelamento></ns2:InfPedidoCancelamento></ns2:Pedido><ns2:DataHora>2026-12-14T10:00:00</ns2:DataHora></ns2:Confirmacao></ns2:NfseCancelamento></ns2:RetCancelamento></ns2:CancelarNfseResposta>", endereco =>
+        {
+            plugin.BeltaroCancelarNfse(envio, endereco, PluginTests.Certificado(), ref resposta);
+            return resposta;
+        });
+        Assert.Equal("1502400", Texto(Xml(prefixada), "CodigoMunicipio"));
+        Assert.Equal("2026-12-14T10:00:00", Texto(Xml(prefixada), "DataHora"));
     }
 
     [Fact]
@@ -186,6 +220,7 @@ public class OperacoesTests : IDisposable
         Assert.Equal(50.00m, declaracao.Servico.Valores.ValorIss);
         Assert.Equal(5.00m, declaracao.Servico.Valores.Aliquota);
         Assert.Equal("17.01", declaracao.Servico.ItemListaServico);
+        Assert.Equal("Consultoria em gestão empresarial", declaracao.Servico.Discriminacao);
         Assert.Equal("2496", declaracao.Servico.CodigoPais);
         Assert.Equal(nfsetipos.ItemChoiceType.Cnpj, declaracao.Tomador.IdentificacaoTomador.CpfCnpj.ItemElementName);
     }
@@ -228,28 +263,13 @@ public class OperacoesTests : IDisposable
     }
 
     [Fact]
-    public void RespostaQueNaoEAbrasfDaE99()
+    public void RespostaQueNaoEAbrasfDaE99EMensagemSemCorrecaoMantemOCodigo()
     {
-        HttpListener outro = new HttpListener();
-        string endereco = "http://localhost:" + PortaLivre() + "/";
-        outro.Prefixes.Add(endereco);
-        outro.Start();
-        ThreadPool.QueueUserWorkItem(_ =>
-        {
-            HttpListenerContext contexto = outro.GetContext();
-            byte[] pagina = Encoding.UTF8.GetBytes("<html><body>Serviço em manutenção</body></html>");
-            contexto.Response.OutputStream.Write(pagina, 0, pagina.Length);
-            contexto.Response.Close();
-        });
-        try
-        {
-            string resposta = "";
-            plugin.BeltaroEnviarLoteRps(PluginTests.Le<BeltaroEnviarLoteRpsEnvio>("EnviarLoteRps.xml"), endereco, null, ref resposta);
-            Assert.Equal("E99", Texto(Xml(resposta), "Codigo"));
-        }
-        finally
-        {
-            outro.Close();
-        }
+        Assert.Equal("E99", Texto(Xml(ComResposta("<html><body>Serviço em manutenção</body></html>", endereco => EnviaLote(null, endereco))), "Codigo"));
+
+        // Correcao is optional in a MensagemRetorno.
+        XmlDocument semCorrecao = Xml(ComResposta("<EnviarLoteRpsResposta xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><ListaMensagemRetorno><MensagemRetorno><Codigo>E160</Codigo><Mensagem>Lote fora do horário.</Mensagem></MensagemRetorno></ListaMensagemRetorno></EnviarLoteRpsResposta>", endereco => EnviaLote(null, endereco)));
+        Assert.Equal("E160", Texto(semCorrecao, "Codigo"));
+        Assert.Equal(0, semCorrecao.GetElementsByTagName("Correcao").Count);
     }
 }

@@ -90,8 +90,8 @@ namespace ws_castanhal
                 XElement corpo;
                 try
                 {
-                    // The plugin sends UTF-8, whatever its Content-Type says.
-                    corpo = Opera(XDocument.Load(contexto.Request.InputStream).Root.Element(soap + "Body").Elements().First());
+                    // The body is read in the charset its Content-Type names.
+                    corpo = Opera(XDocument.Load(new StreamReader(contexto.Request.InputStream, Charset(contexto.Request.ContentType))).Root.Element(soap + "Body").Elements().First());
                 }
                 catch (Exception ex)
                 {
@@ -302,6 +302,13 @@ namespace ws_castanhal
         static XElement PrestadorDesconhecido()
         {
             return Mensagem("E001", "Prestador não cadastrado para o CNPJ e a Inscrição Municipal informados.", "Informe o CNPJ e a Inscrição Municipal de um prestador cadastrado.");
+        }
+
+        // The charset that a Content-Type names; UTF-8 when it names none.
+        static Encoding Charset(string contentType)
+        {
+            string charset = contentType == null ? null : new System.Net.Mime.ContentType(contentType).CharSet;
+            return charset == null ? Encoding.UTF8 : Encoding.GetEncoding(charset);
         }
 
         static string DataHora()
