@@ -1076,59 +1076,59 @@ namespace plugins
             if (orig.Servico != null)
             {
                 dest.Servico = new nfsetipos.tcDadosServico();
-                nfse_castanhal203.tcDadosServico destServico = orig.Servico;
-                nfsetipos.tcDadosServico origServico = dest.Servico;
+                nfse_castanhal203.tcDadosServico origServico = orig.Servico;
+                nfsetipos.tcDadosServico destServico = dest.Servico;
 
 
-                if (destServico.Valores != null)
+                if (origServico.Valores != null)
                 {
                     dest.Servico.Valores = new nfsetipos.tcValoresDeclaracaoServico();
-                    nfse_castanhal203.tcValoresDeclaracaoServico destValores = destServico.Valores;
-                    nfsetipos.tcValoresDeclaracaoServico origValores = origServico.Valores;
-                    origValores.ValorServicos = destValores.ValorServicos;
+                    nfse_castanhal203.tcValoresDeclaracaoServico origValores = origServico.Valores;
+                    nfsetipos.tcValoresDeclaracaoServico destValores = destServico.Valores;
+                    destValores.ValorServicos = origValores.ValorServicos;
 
-                    origValores.ValorDeducoesSpecified = destValores.ValorDeducoesSpecified;
-                    origValores.ValorDeducoes = destValores.ValorDeducoes;
-                    origValores.ValorPisSpecified = destValores.ValorPisSpecified;
-                    origValores.ValorPis = destValores.ValorPis;
-                    origValores.ValorCofinsSpecified = destValores.ValorCofinsSpecified;
-                    origValores.ValorCofins = destValores.ValorCofins;
-                    origValores.ValorInssSpecified = destValores.ValorInssSpecified;
-                    origValores.ValorInss = destValores.ValorInss;
-                    origValores.ValorIrSpecified = destValores.ValorIrSpecified;
-                    origValores.ValorIr = destValores.ValorIr;
-                    origValores.ValorCsllSpecified = destValores.ValorCsllSpecified;
-                    origValores.ValorCsll = destValores.ValorCsll;
-                    origValores.OutrasRetencoesSpecified = destValores.OutrasRetencoesSpecified;
-                    origValores.OutrasRetencoes = destValores.OutrasRetencoes;
-                    origValores.ValorIssSpecified = destValores.ValorIssSpecified;
-                    origValores.ValorIss = destValores.ValorIss;
-                    origValores.AliquotaSpecified = destValores.AliquotaSpecified;
-                    origValores.Aliquota = destValores.Aliquota;
-                    origValores.DescontoIncondicionadoSpecified = destValores.DescontoIncondicionadoSpecified;
-                    origValores.DescontoIncondicionado = destValores.DescontoIncondicionado;
-                    origValores.DescontoCondicionadoSpecified = destValores.DescontoCondicionadoSpecified;
-                    origValores.DescontoCondicionado = destValores.DescontoCondicionado;
+                    destValores.ValorDeducoesSpecified = origValores.ValorDeducoesSpecified;
+                    destValores.ValorDeducoes = origValores.ValorDeducoes;
+                    destValores.ValorPisSpecified = origValores.ValorPisSpecified;
+                    destValores.ValorPis = origValores.ValorPis;
+                    destValores.ValorCofinsSpecified = origValores.ValorCofinsSpecified;
+                    destValores.ValorCofins = origValores.ValorCofins;
+                    destValores.ValorInssSpecified = origValores.ValorInssSpecified;
+                    destValores.ValorInss = origValores.ValorInss;
+                    destValores.ValorIrSpecified = origValores.ValorIrSpecified;
+                    destValores.ValorIr = origValores.ValorIr;
+                    destValores.ValorCsllSpecified = origValores.ValorCsllSpecified;
+                    destValores.ValorCsll = origValores.ValorCsll;
+                    destValores.OutrasRetencoesSpecified = origValores.OutrasRetencoesSpecified;
+                    destValores.OutrasRetencoes = origValores.OutrasRetencoes;
+                    destValores.ValorIssSpecified = origValores.ValorIssSpecified;
+                    destValores.ValorIss = origValores.ValorIss;
+                    destValores.AliquotaSpecified = origValores.AliquotaSpecified;
+                    destValores.Aliquota = origValores.Aliquota;
+                    destValores.DescontoIncondicionadoSpecified = origValores.DescontoIncondicionadoSpecified;
+                    destValores.DescontoIncondicionado = origValores.DescontoIncondicionado;
+                    destValores.DescontoCondicionadoSpecified = origValores.DescontoCondicionadoSpecified;
+                    destValores.DescontoCondicionado = origValores.DescontoCondicionado;
 
                 }
-                origServico.IssRetido = destServico.IssRetido;
-                origServico.ResponsavelRetencaoSpecified = destServico.ResponsavelRetencaoSpecified;
-                origServico.ResponsavelRetencao = destServico.ResponsavelRetencao;
-                origServico.ItemListaServico = ((XmlEnumAttribute)typeof(nfse_castanhal203.tsItemListaServico).GetField(destServico.ItemListaServico.ToString()).GetCustomAttributes(typeof(XmlEnumAttribute), false)[0]).Name;
-                origServico.CodigoCnaeSpecified = destServico.CodigoCnaeSpecified;
-                origServico.CodigoCnae = destServico.CodigoCnae;
-                origServico.CodigoTributacaoMunicipio = destServico.CodigoTributacaoMunicipio;
-                origServico.Discriminacao = destServico.Discriminacao;
-                origServico.CodigoMunicipio = destServico.CodigoMunicipio;
+                destServico.IssRetido = origServico.IssRetido;
+                destServico.ResponsavelRetencaoSpecified = origServico.ResponsavelRetencaoSpecified;
+                destServico.ResponsavelRetencao = origServico.ResponsavelRetencao;
+                destServico.ItemListaServico = ((XmlEnumAttribute)typeof(nfse_castanhal203.tsItemListaServico).GetField(origServico.ItemListaServico.ToString()).GetCustomAttributes(typeof(XmlEnumAttribute), false)[0]).Name;
+                destServico.CodigoCnaeSpecified = origServico.CodigoCnaeSpecified;
+                destServico.CodigoCnae = origServico.CodigoCnae;
+                destServico.CodigoTributacaoMunicipio = origServico.CodigoTributacaoMunicipio;
+                destServico.Discriminacao = origServico.Discriminacao;
+                destServico.CodigoMunicipio = origServico.CodigoMunicipio;
                 //Brasil = 1058
-                if (destServico.CodigoPais != null && destServico.CodigoPais.Trim() != "1058")
+                if (origServico.CodigoPais != null && origServico.CodigoPais.Trim() != "1058")
                 {
-                    origServico.CodigoPais = destServico.CodigoPais;
+                    destServico.CodigoPais = origServico.CodigoPais;
                 }
-                origServico.ExigibilidadeISS = destServico.ExigibilidadeISS;
-                origServico.MunicipioIncidenciaSpecified = destServico.MunicipioIncidenciaSpecified;
-                origServico.MunicipioIncidencia = destServico.MunicipioIncidencia;
-                origServico.NumeroProcesso = destServico.NumeroProcesso;
+                destServico.ExigibilidadeISS = origServico.ExigibilidadeISS;
+                destServico.MunicipioIncidenciaSpecified = origServico.MunicipioIncidenciaSpecified;
+                destServico.MunicipioIncidencia = origServico.MunicipioIncidencia;
+                destServico.NumeroProcesso = origServico.NumeroProcesso;
 
             }
 
