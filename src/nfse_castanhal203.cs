@@ -39,7 +39,6 @@ namespace nfse_castanhal203
         public ItemChoiceType ItemElementName;
     }
 
-    // Cnpj first: ConverteNfse reads choice 0 as Cnpj.
     [XmlType(IncludeInSchema = false)]
     public enum ItemChoiceType
     {

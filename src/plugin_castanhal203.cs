@@ -494,7 +494,7 @@ namespace plugins
             }
 
             dest.LoteRps.CpfCnpj = new nfse_castanhal203.tcCpfCnpj();
-            dest.LoteRps.CpfCnpj.ItemElementName = (nfse_castanhal203.ItemChoiceType)((orig.EnviarLoteRpsEnvio.LoteRps.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf));
+            dest.LoteRps.CpfCnpj.ItemElementName = orig.EnviarLoteRpsEnvio.LoteRps.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf;
             dest.LoteRps.CpfCnpj.Item = orig.EnviarLoteRpsEnvio.LoteRps.CpfCnpj.Item;
             dest.LoteRps.InscricaoMunicipal = orig.EnviarLoteRpsEnvio.LoteRps.InscricaoMunicipal;
             dest.LoteRps.QuantidadeRps = orig.EnviarLoteRpsEnvio.LoteRps.QuantidadeRps;
@@ -604,7 +604,7 @@ namespace plugins
 
                 inf.Prestador = new nfse_castanhal203.tcIdentificacaoPrestador();
                 inf.Prestador.CpfCnpj = new nfse_castanhal203.tcCpfCnpj();
-                inf.Prestador.CpfCnpj.ItemElementName = (nfse_castanhal203.ItemChoiceType)((orig_inf.Prestador.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf));
+                inf.Prestador.CpfCnpj.ItemElementName = orig_inf.Prestador.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf;
                 inf.Prestador.CpfCnpj.Item = orig_inf.Prestador.CpfCnpj.Item;
                 // The provider's municipal registration is taken from the batch header, not from
                 // each RPS.
@@ -620,7 +620,7 @@ namespace plugins
                     if (orig_tomador.IdentificacaoTomador.CpfCnpj != null)
                     {
                         tomador.IdentificacaoTomador.CpfCnpj = new nfse_castanhal203.tcCpfCnpj();
-                        tomador.IdentificacaoTomador.CpfCnpj.ItemElementName = (nfse_castanhal203.ItemChoiceType)((orig_tomador.IdentificacaoTomador.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf));
+                        tomador.IdentificacaoTomador.CpfCnpj.ItemElementName = orig_tomador.IdentificacaoTomador.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf;
                         tomador.IdentificacaoTomador.CpfCnpj.Item = orig_tomador.IdentificacaoTomador.CpfCnpj.Item;
                     }
                     tomador.IdentificacaoTomador.InscricaoMunicipal = orig_tomador.IdentificacaoTomador.InscricaoMunicipal;
@@ -726,7 +726,7 @@ namespace plugins
 
             dest.Prestador = new nfse_castanhal203.tcIdentificacaoPrestador();
             dest.Prestador.CpfCnpj = new nfse_castanhal203.tcCpfCnpj();
-            dest.Prestador.CpfCnpj.ItemElementName = (nfse_castanhal203.ItemChoiceType)((orig.ConsultarLoteRpsEnvio.Prestador.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf));
+            dest.Prestador.CpfCnpj.ItemElementName = orig.ConsultarLoteRpsEnvio.Prestador.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf;
             dest.Prestador.CpfCnpj.Item = orig.ConsultarLoteRpsEnvio.Prestador.CpfCnpj.Item;
             dest.Prestador.InscricaoMunicipal = orig.ConsultarLoteRpsEnvio.Prestador.InscricaoMunicipal;
             dest.Protocolo = orig.ConsultarLoteRpsEnvio.Protocolo;
@@ -786,7 +786,7 @@ namespace plugins
 
             dest.Prestador = new nfse_castanhal203.tcIdentificacaoPrestador();
             dest.Prestador.CpfCnpj = new nfse_castanhal203.tcCpfCnpj();
-            dest.Prestador.CpfCnpj.ItemElementName = (nfse_castanhal203.ItemChoiceType)((orig.ConsultarNfseRpsEnvio.Prestador.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf));
+            dest.Prestador.CpfCnpj.ItemElementName = orig.ConsultarNfseRpsEnvio.Prestador.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf;
             dest.Prestador.CpfCnpj.Item = orig.ConsultarNfseRpsEnvio.Prestador.CpfCnpj.Item;
             dest.Prestador.InscricaoMunicipal = orig.ConsultarNfseRpsEnvio.Prestador.InscricaoMunicipal;
             dest.IdentificacaoRps = new nfse_castanhal203.tcIdentificacaoRps();
@@ -842,7 +842,7 @@ namespace plugins
 
             dest.Prestador = new nfse_castanhal203.tcIdentificacaoPrestador();
             dest.Prestador.CpfCnpj = new nfse_castanhal203.tcCpfCnpj();
-            dest.Prestador.CpfCnpj.ItemElementName = (nfse_castanhal203.ItemChoiceType)((orig.ConsultarNfseFaixaEnvio.Prestador.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf));
+            dest.Prestador.CpfCnpj.ItemElementName = orig.ConsultarNfseFaixaEnvio.Prestador.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf;
             dest.Prestador.CpfCnpj.Item = orig.ConsultarNfseFaixaEnvio.Prestador.CpfCnpj.Item;
             dest.Prestador.InscricaoMunicipal = orig.ConsultarNfseFaixaEnvio.Prestador.InscricaoMunicipal;
             dest.Faixa = new nfse_castanhal203.ConsultarNfseFaixaEnvioFaixa();
@@ -898,7 +898,7 @@ namespace plugins
             dest.Pedido.InfPedidoCancelamento.Id = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.Id;
             dest.Pedido.InfPedidoCancelamento.IdentificacaoNfse = new nfse_castanhal203.tcIdentificacaoNfse();
             dest.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj = new nfse_castanhal203.tcCpfCnpj();
-            dest.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj.ItemElementName = (nfse_castanhal203.ItemChoiceType)((orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf));
+            dest.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj.ItemElementName = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj.ItemElementName == nfsetipos.ItemChoiceType.Cnpj ? nfse_castanhal203.ItemChoiceType.Cnpj : nfse_castanhal203.ItemChoiceType.Cpf;
             dest.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj.Item = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj.Item;
             dest.Pedido.InfPedidoCancelamento.IdentificacaoNfse.InscricaoMunicipal = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.InscricaoMunicipal;
             dest.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero;
@@ -1146,9 +1146,8 @@ namespace plugins
                 dest.Tomador = new nfsetipos.tcDadosTomador();
                 dest.Tomador.IdentificacaoTomador = new nfsetipos.tcIdentificacaoTomador();
                 dest.Tomador.IdentificacaoTomador.CpfCnpj = new nfsetipos.tcCpfCnpj();
-                // Choice index 0 is treated as Cnpj and any other value as Cpf. This relies on the
-                // enum order in the 2.03 types.
-                dest.Tomador.IdentificacaoTomador.CpfCnpj.ItemElementName = ((int)orig.Tomador.IdentificacaoTomador.CpfCnpj.ItemElementName == 0) ? nfsetipos.ItemChoiceType.Cnpj : nfsetipos.ItemChoiceType.Cpf;
+                // Cnpj stays Cnpj and any other choice is treated as Cpf.
+                dest.Tomador.IdentificacaoTomador.CpfCnpj.ItemElementName = (orig.Tomador.IdentificacaoTomador.CpfCnpj.ItemElementName == nfse_castanhal203.ItemChoiceType.Cnpj) ? nfsetipos.ItemChoiceType.Cnpj : nfsetipos.ItemChoiceType.Cpf;
                 dest.Tomador.IdentificacaoTomador.CpfCnpj.Item = orig.Tomador.IdentificacaoTomador.CpfCnpj.Item;
                 dest.Tomador.IdentificacaoTomador.InscricaoMunicipal = orig.Tomador.IdentificacaoTomador.InscricaoMunicipal;
                 dest.Tomador.RazaoSocial = orig.Tomador.RazaoSocial;
