@@ -65,13 +65,13 @@ namespace plugins
 
             // The serializer writes UTF-8 into memory, and the bytes are decoded back to a string
             // so the text can be rewritten before loading.
-            Stream stmCertCre = new MemoryStream(512000);
+            Stream stmXml = new MemoryStream(512000);
             XmlSerializer serializer = new XmlSerializer(typeof(nfse_castanhal203.EnviarLoteRpsEnvio));
 
-            serializer.Serialize(stmCertCre, enviarLoteRpsEnvio);
-            stmCertCre.Seek(0, SeekOrigin.Begin);
-            byte[] arrbtXML = new byte[stmCertCre.Length];
-            stmCertCre.Read(arrbtXML, 0, (int)stmCertCre.Length);
+            serializer.Serialize(stmXml, enviarLoteRpsEnvio);
+            stmXml.Seek(0, SeekOrigin.Begin);
+            byte[] arrbtXML = new byte[stmXml.Length];
+            stmXml.Read(arrbtXML, 0, (int)stmXml.Length);
             string xml = UTF8Encoding.UTF8.GetString(arrbtXML);
             // The declaration and the root namespaces are rewritten before LoadXml and before
             // signing. Any text change made after signing inside LoteRps would invalidate the
@@ -175,13 +175,13 @@ namespace plugins
 
             nfse_castanhal203.ConsultarLoteRpsEnvio consultarLoteRpsEnvio = ConverteConsultarLoteRpsEnvio(envio);
 
-            Stream stmCertCre = new MemoryStream(512000);
+            Stream stmXml = new MemoryStream(512000);
             XmlSerializer serializer = new XmlSerializer(typeof(nfse_castanhal203.ConsultarLoteRpsEnvio));
 
-            serializer.Serialize(stmCertCre, consultarLoteRpsEnvio);
-            stmCertCre.Seek(0, SeekOrigin.Begin);
-            byte[] arrbtXML = new byte[stmCertCre.Length];
-            stmCertCre.Read(arrbtXML, 0, (int)stmCertCre.Length);
+            serializer.Serialize(stmXml, consultarLoteRpsEnvio);
+            stmXml.Seek(0, SeekOrigin.Begin);
+            byte[] arrbtXML = new byte[stmXml.Length];
+            stmXml.Read(arrbtXML, 0, (int)stmXml.Length);
             string xml = UTF8Encoding.UTF8.GetString(arrbtXML);
             Log.WriteLine("ENVIO convertido" + Environment.NewLine + xml);
             XmlDocument xmlDoc = new XmlDocument();
@@ -262,13 +262,13 @@ namespace plugins
 
             nfse_castanhal203.ConsultarNfseRpsEnvio consultarNfseRpsEnvio = ConverteConsultarNfseRpsEnvio(envio);
 
-            Stream stmCertCre = new MemoryStream(512000);
+            Stream stmXml = new MemoryStream(512000);
             XmlSerializer serializer = new XmlSerializer(typeof(nfse_castanhal203.ConsultarNfseRpsEnvio));
 
-            serializer.Serialize(stmCertCre, consultarNfseRpsEnvio);
-            stmCertCre.Seek(0, SeekOrigin.Begin);
-            byte[] arrbtXML = new byte[stmCertCre.Length];
-            stmCertCre.Read(arrbtXML, 0, (int)stmCertCre.Length);
+            serializer.Serialize(stmXml, consultarNfseRpsEnvio);
+            stmXml.Seek(0, SeekOrigin.Begin);
+            byte[] arrbtXML = new byte[stmXml.Length];
+            stmXml.Read(arrbtXML, 0, (int)stmXml.Length);
             string xml = UTF8Encoding.UTF8.GetString(arrbtXML);
             Log.WriteLine("ENVIO convertido" + Environment.NewLine + xml);
             XmlDocument xmlDoc = new XmlDocument();
@@ -374,13 +374,13 @@ namespace plugins
 
             nfse_castanhal203.CancelarNfseEnvio cancelarNfseEnvio = ConverteCancelarNfseEnvio(envio);
 
-            Stream stmCertCre = new MemoryStream(512000);
+            Stream stmXml = new MemoryStream(512000);
             XmlSerializer serializer = new XmlSerializer(typeof(nfse_castanhal203.CancelarNfseEnvio));
 
-            serializer.Serialize(stmCertCre, cancelarNfseEnvio);
-            stmCertCre.Seek(0, SeekOrigin.Begin);
-            byte[] arrbtXML = new byte[stmCertCre.Length];
-            stmCertCre.Read(arrbtXML, 0, (int)stmCertCre.Length);
+            serializer.Serialize(stmXml, cancelarNfseEnvio);
+            stmXml.Seek(0, SeekOrigin.Begin);
+            byte[] arrbtXML = new byte[stmXml.Length];
+            stmXml.Read(arrbtXML, 0, (int)stmXml.Length);
             string xml = UTF8Encoding.UTF8.GetString(arrbtXML);
             // The same declaration and namespace rewrite as the batch send. It is done before
             // signing for the same reason.
