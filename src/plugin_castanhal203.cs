@@ -763,11 +763,11 @@ namespace plugins
                 // array.
                 nfsetipos.tcCompNfse[] lote_nfse = new nfsetipos.tcCompNfse[1];
                 lote_nfse[0] = new nfsetipos.tcCompNfse();
-                nfse_castanhal203.ConsultarLoteRpsRespostaListaNfse envio_nfse = (nfse_castanhal203.ConsultarLoteRpsRespostaListaNfse)orig.Item;
+                nfse_castanhal203.ConsultarLoteRpsRespostaListaNfse orig_listaNfse = (nfse_castanhal203.ConsultarLoteRpsRespostaListaNfse)orig.Item;
                 lote_nfse[0].Nfse = new nfsetipos.tcNfse();
                 lote_nfse[0].Nfse.versao = "2.03";
                 lote_nfse[0].Nfse.InfNfse = new nfsetipos.tcInfNfse();
-                nfse_castanhal203.tcInfNfse origNfse = envio_nfse.CompNfse[0].Nfse.InfNfse;
+                nfse_castanhal203.tcInfNfse origNfse = orig_listaNfse.CompNfse[0].Nfse.InfNfse;
                 nfsetipos.tcInfNfse destNfse = lote_nfse[0].Nfse.InfNfse;
                 ConverteNfse(origNfse, destNfse);
                 ((nfsetipos.ConsultarLoteRpsRespostaListaNfse)(dest.Item)).CompNfse = lote_nfse;
@@ -872,12 +872,12 @@ namespace plugins
                 nfsetipos.tcCompNfse[] lote_nfse = new nfsetipos.tcCompNfse[1];
 
                 lote_nfse[0] = new nfsetipos.tcCompNfse();
-                nfse_castanhal203.ConsultarNfseFaixaRespostaListaNfse envio_nfse = (nfse_castanhal203.ConsultarNfseFaixaRespostaListaNfse)orig.Item;
+                nfse_castanhal203.ConsultarNfseFaixaRespostaListaNfse orig_listaNfse = (nfse_castanhal203.ConsultarNfseFaixaRespostaListaNfse)orig.Item;
 
                 lote_nfse[0].Nfse = new nfsetipos.tcNfse();
                 lote_nfse[0].Nfse.versao = "2.03";
                 lote_nfse[0].Nfse.InfNfse = new nfsetipos.tcInfNfse();
-                nfse_castanhal203.tcInfNfse origNfse = envio_nfse.CompNfse[0].Nfse.InfNfse;
+                nfse_castanhal203.tcInfNfse origNfse = orig_listaNfse.CompNfse[0].Nfse.InfNfse;
                 nfsetipos.tcInfNfse destNfse = lote_nfse[0].Nfse.InfNfse;
 
                 ConverteNfse(origNfse, destNfse);
@@ -931,21 +931,21 @@ namespace plugins
                 lote_canc_nfse[0] = new nfsetipos.tcCancelamentoNfse();
                 lote_canc_nfse[0].versao = "2.03";
                 nfsetipos.tcConfirmacaoCancelamento confirCancel = new nfsetipos.tcConfirmacaoCancelamento();
-                nfse_castanhal203.tcConfirmacaoCancelamento envio_confirCancel = ((nfse_castanhal203.tcRetCancelamento)orig.Item).NfseCancelamento.Confirmacao;
+                nfse_castanhal203.tcConfirmacaoCancelamento orig_confirCancel = ((nfse_castanhal203.tcRetCancelamento)orig.Item).NfseCancelamento.Confirmacao;
 
                 confirCancel.Pedido = new nfsetipos.tcPedidoCancelamento();
                 confirCancel.Pedido.InfPedidoCancelamento = new nfsetipos.tcInfPedidoCancelamento();
-                confirCancel.Pedido.InfPedidoCancelamento.Id = envio_confirCancel.Pedido.InfPedidoCancelamento.Id;
-                confirCancel.Pedido.InfPedidoCancelamento.CodigoCancelamento = envio_confirCancel.Pedido.InfPedidoCancelamento.CodigoCancelamento;
+                confirCancel.Pedido.InfPedidoCancelamento.Id = orig_confirCancel.Pedido.InfPedidoCancelamento.Id;
+                confirCancel.Pedido.InfPedidoCancelamento.CodigoCancelamento = orig_confirCancel.Pedido.InfPedidoCancelamento.CodigoCancelamento;
                 confirCancel.Pedido.InfPedidoCancelamento.CodigoCancelamentoSpecified = true;
                 confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse = new nfsetipos.tcIdentificacaoNfse();
                 confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj = new nfsetipos.tcCpfCnpj();
                 confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj.ItemElementName = nfsetipos.ItemChoiceType.Cnpj;
-                confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj.Item = envio_confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj.Item;
-                confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.InscricaoMunicipal = envio_confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.InscricaoMunicipal;
-                confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CodigoMunicipio = envio_confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CodigoMunicipio;
-                confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero = envio_confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero;
-                confirCancel.DataHora = envio_confirCancel.DataHora;
+                confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj.Item = orig_confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj.Item;
+                confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.InscricaoMunicipal = orig_confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.InscricaoMunicipal;
+                confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CodigoMunicipio = orig_confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CodigoMunicipio;
+                confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero = orig_confirCancel.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero;
+                confirCancel.DataHora = orig_confirCancel.DataHora;
 
                 lote_canc_nfse[0].Confirmacao = confirCancel;
                 dest.Item = lote_canc_nfse;
