@@ -1623,7 +1623,7 @@ namespace plugins
 
         #region Transmite
         /* ============================================================================== */
-        /* METODO TransmiteXML                                                              */
+        /* METODO Transmite                                                               */
         /* ============================================================================== */
         private string Transmite(string url, X509Certificate2 certificado, string operacao, string xml)
         {
@@ -1687,9 +1687,7 @@ namespace plugins
             Log.WriteLine("Soap: " + envio);
 
 
-            WebRequest webRequest = WebRequest.Create(url);
-
-            HttpWebRequest httpRequest = (HttpWebRequest)webRequest;
+            HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(url);
             // The client certificate is only attached for https URLs. Over plain http, the
             // certificate is used only for XML signing.
             if (url.ToLower().StartsWith("https"))
@@ -1698,11 +1696,10 @@ namespace plugins
             }
             httpRequest.Method = "POST";
 
-            httpRequest.ContentType = "" + "\ttext/xml;charset=UTF-8";
-            string SOAPAction = "";
+            httpRequest.ContentType = "\ttext/xml;charset=UTF-8";
             // The service expects the SOAPAction header to be present even though its value is
             // empty.
-            httpRequest.Headers.Add("SOAPAction", SOAPAction);
+            httpRequest.Headers.Add("SOAPAction", "");
 
             System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
             // The body is encoded as UTF-8, and ContentLength must be the byte count rather than
@@ -1722,9 +1719,7 @@ namespace plugins
             string resultado = sr.ReadToEnd();
             sr.Close();
 
-            string xmlRetorno = resultado;
-
-            return xmlRetorno;
+            return resultado;
 
         }
 
